@@ -8,9 +8,9 @@ namespace CytExpertApplicationModeUpgrade
     class InstallPreparer
     {
         string m_dataPath;
-        string m_salteFilePath;
+        string m_saltFilePath;
         string m_databaseFilePath;
-        string m_tmpFileExtent;
+        string m_tmpFileExtension;
         public bool IsNeedPrepare { get; private set; }
 
         public InstallPreparer(List<string> listParameter)
@@ -31,16 +31,16 @@ namespace CytExpertApplicationModeUpgrade
         {
             DepriveReadOnlyOfFolder(m_dataPath);
             ReadApplicationMode();
-            RestoreSalteFileAndDBFile();
+            RestoreSaltFileAndDBFile();
         }
 
         void ParseParameters(List<string> listParameter)
         {
             m_dataPath = listParameter[1];
             m_dataPath += Path.DirectorySeparatorChar;
-            m_salteFilePath = listParameter[2];
+            m_saltFilePath = listParameter[2];
             m_databaseFilePath = listParameter[3];
-            m_tmpFileExtent = listParameter[4];
+            m_tmpFileExtension = listParameter[4];
         }
 
         void ReadApplicationMode()
@@ -66,29 +66,29 @@ namespace CytExpertApplicationModeUpgrade
             }
         }
 
-        void RestoreSalteFileAndDBFile()
+        void RestoreSaltFileAndDBFile()
         { //Here is how we can make sure all backup files are get ready. It is a rule for updating some files.
             //     File           .tmp                   After                                      
             //      A              A                 Abnormal termination happens before move operation of previous installation. Do nothing. 
             //      A              -                 Normal installation or abnormal termination happens after move operation of previous installation. Do nothing.
             //      -              A                 Abnormal termination happens after copy operation of pervious installation. Move .tmp file.
             //      -              -                 Abnormal termination happens before copy operation of pervious installation. Do nothing.
-            if (!File.Exists(m_salteFilePath) && File.Exists(m_salteFilePath + m_tmpFileExtent))
+            if (!File.Exists(m_saltFilePath) && File.Exists(m_saltFilePath + m_tmpFileExtension))
             {
                 try
                 {
-                    File.Move(m_salteFilePath + m_tmpFileExtent, m_salteFilePath);
+                    File.Move(m_saltFilePath + m_tmpFileExtension, m_saltFilePath);
                 }
                 catch (Exception e)
                 {
                     PrintExceptionToConsole(e);
                 }
             }
-            if (!File.Exists(m_databaseFilePath) && File.Exists(m_databaseFilePath + m_tmpFileExtent))
+            if (!File.Exists(m_databaseFilePath) && File.Exists(m_databaseFilePath + m_tmpFileExtension))
             {
                 try
                 {
-                    File.Move(m_databaseFilePath + m_tmpFileExtent, m_databaseFilePath);
+                    File.Move(m_databaseFilePath + m_tmpFileExtension, m_databaseFilePath);
                 }
                 catch (Exception e)
                 {
